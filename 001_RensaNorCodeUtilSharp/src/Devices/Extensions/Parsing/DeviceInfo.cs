@@ -1,0 +1,49 @@
+using System.Xml.Serialization;
+
+namespace RensaNor.CodeUtilSharp.Devices.Extensions.Parsing;
+
+
+/// <summary>
+/// XmlSerializer does not enforce required here, so a reply lacking RV or SN yields null for that
+/// property.
+/// </summary>
+[XmlRoot(ElementName = "CP")]
+public sealed record CP
+{
+    [XmlAttribute("RV")]
+    public required string RV { get; init; }
+
+    [XmlAttribute("SN")]
+    public required string SN { get; init; }
+}
+
+[XmlRoot("RR")]
+public sealed record ReaderInfo
+{
+    [XmlAttribute("SN")]
+    public required string SerialNumber { get; init; }
+
+    /// <summary>
+    /// Non-integer ID text makes deserialization throw instead of giving 0.
+    /// </summary>
+    [XmlAttribute("ID")]
+    public required int ID { get; init; }
+
+    [XmlAttribute("HR")]
+    public required string HR { get; init; }
+
+    [XmlAttribute("MD")]
+    public required string Model { get; init; }
+    
+    [XmlAttribute("MT")]
+    public required string MT { get; init; }
+
+    [XmlAttribute("IS")]
+    public required string IS { get; init; }
+
+    [XmlAttribute("DD")]
+    public required string DD { get; init; }
+
+    [XmlAttribute("PN")]
+    public required string PN { get; init; }
+}

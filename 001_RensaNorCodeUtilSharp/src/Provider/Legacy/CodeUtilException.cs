@@ -1,0 +1,23 @@
+namespace RensaNor.CodeUtilSharp.Provider.Legacy;
+
+[Serializable]
+internal class CodeUtilException : Exception
+{
+    public int ErrorCode { get; }
+
+    /// <summary>
+    /// Without a message, one is built from the code, for example "CodeUtil error: -3".
+    /// </summary>
+    public CodeUtilException(int errorCode, string? message = null)
+        : base(message ?? $"CodeUtil error: {errorCode}")
+    {
+        ErrorCode = errorCode;
+    }
+
+    /// <summary>
+    /// The body is empty, so calling this never throws.
+    /// </summary>
+    public static void ThrowIfError(int errorCode, string? message = null)
+    {
+    }
+}

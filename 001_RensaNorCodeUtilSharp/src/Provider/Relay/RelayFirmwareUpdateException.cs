@@ -1,0 +1,13 @@
+namespace RensaNor.CodeUtilSharp.Provider.Relay;
+
+using System;
+
+/// <summary>
+/// Thrown for a failed relay firmware update; Error holds the device-reported detail and may be
+/// null when none was read.
+/// </summary>
+[Serializable]
+class RelayFirmwareUpdateException : Exception
+{
+	public UpdateError? Error { get; }
+}

@@ -1,0 +1,9 @@
+namespace JetBrains.dotMemoryUnit
+{
+  /// <summary>
+  /// Has no members in this code.
+  /// </summary>
+  public class AssemblyIdentity
+  {
+  }
+}
