@@ -1,6 +1,4 @@
 using JetBrains.dotMemoryUnit.Client.Interface;
-using JetBrains.dotMemoryUnit.DumpInterpretation;
-using JetBrains.dotMemoryUnit.Kernel.Mtf;
 using JetBrains.dotMemoryUnit.Properties;
 using JetBrains.dotMemoryUnit.Util;
 
