@@ -1,8 +1,6 @@
 using System.Threading;
 using System.Windows;
 using System.Globalization;
-using Cyotek.Windows.Forms;
-using Utilities;
 
 namespace CodeImageViewer
 {

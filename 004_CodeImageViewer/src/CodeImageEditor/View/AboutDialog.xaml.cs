@@ -20,6 +20,18 @@ namespace CodeImageEditor.View
 
         internal static void ShowAboutDialog()
         {
+            Window window = new Window
+            {
+                Title = "About",
+                Content = new AboutDialog(),
+                Width = 300,
+                Height = 200,
+                ResizeMode = ResizeMode.NoResize,
+                ShowInTaskbar = false,
+                Owner = Application.Current.MainWindow,
+                WindowStartupLocation = WindowStartupLocation.CenterOwner,
+            };
+            window.ShowDialog();
         }
     }
 }
