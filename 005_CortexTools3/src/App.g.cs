@@ -14,13 +14,11 @@
 #pragma warning disable CA1416
 #pragma warning disable CA1418
 namespace CortexTools3 {
-    using Aspen.Mvvm.View;
     using CommonLib;
     using CommonLibTools;
     using Microsoft.Win32;
     using ResourceLibrary;
     using ResourceLibrary.LocalResources;
-    using ScannerTester.View;
     using SingleInstanceCore;
     using System;
     using System.CodeDom.Compiler;
@@ -275,6 +273,7 @@ namespace CortexTools3 {
         /// <param name="e">We need its StartupEventArgs so that we can pass these args on to the main application</param>
         public void Application_Startup(object sender, StartupEventArgs e)
         {
+            Directory.CreateDirectory(System.IO.Path.GetDirectoryName(CrashLogFile));
             if (e.Args.Length > 0)
             {
                 if (e.Args[0].Equals("AUTestRun"))
@@ -364,10 +363,10 @@ namespace CortexTools3 {
             var processNames = new string[] { "CortexWedge", "Cortex_Manufacturing", "CortexTools2"};
 
             string title = ResourceLibrary.Brand.Properties.Resources.WindowTitle;
-            string question = MainWindowRes.KeyboardServiceWarning;
             
             foreach (var processName in processNames)
             {
+                string question = MainWindowRes.KeyboardServiceWarning;
                 var cwProcess = System.Diagnostics.Process.GetProcessesByName(processName);
 
                 if (cwProcess == null || cwProcess.Length == 0)

@@ -107,7 +107,9 @@ namespace CortexTools3.Services
 
         public MessageBoxResult SwitchToHIDMsgBox()
         {
-            return MessageBoxResult.No;
+            VendorModeDialog dialog = new VendorModeDialog(WndParent) { Owner = WndParent };
+            dialog.ShowDialog();
+            return dialog.IsSwitchedToHID() ? MessageBoxResult.Yes : MessageBoxResult.No;
         }
        
         /// <summary>

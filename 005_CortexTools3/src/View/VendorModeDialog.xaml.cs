@@ -50,6 +50,7 @@ namespace CortexTools3.View
         private void UnlockDeviceDialog_OkClose(object sender, RoutedEventArgs e)
         {
             this.switchToHID = true;        
+            Close();
         }
 
         private  void UnlockDeviceDialog_Close(object sender, RoutedEventArgs e)

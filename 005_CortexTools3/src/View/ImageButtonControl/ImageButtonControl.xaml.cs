@@ -4,7 +4,7 @@ using System.Windows.Controls.Primitives;
 
 namespace CortexTools3.View.ImageButtonControl
 {
-    public class ImageButtonControl: Button
+    public partial class ImageButtonControl: Button
     {
         /// <summary>
         /// Bindings and XAML resolve the registered name "ButtonContent", not the field name.
@@ -32,10 +32,6 @@ namespace CortexTools3.View.ImageButtonControl
         {
             get { return (System.Windows.Media.ImageSource)GetValue(ImageButtonSourceProperty); }
             set { SetValue(ImageButtonSourceProperty, value); }
-        }
-
-        private void InitializeComponent()
-        {
         }
     }
 }

@@ -1,0 +1,65 @@
+namespace ResourceLibrary.LocalResources {
+    
+    
+    /// <summary>
+    ///   A strongly-typed resource class, for looking up localized strings, etc.
+    /// </summary>
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "17.0.0.0")]
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+    public class WaitDialogRes {
+        
+        private static global::System.Resources.ResourceManager resourceMan;
+        
+        private static global::System.Globalization.CultureInfo resourceCulture;
+        
+        /// <summary>
+        ///   Returns the cached ResourceManager instance used by this class.
+        /// </summary>
+        public static global::System.Resources.ResourceManager ResourceManager {
+            get {
+                if (object.ReferenceEquals(resourceMan, null)) {
+                    resourceMan = new global::System.Resources.ResourceManager("ResourceLibrary.LocalResources.WaitDialogRes", typeof(WaitDialogRes).Assembly);
+                }
+                return resourceMan;
+            }
+        }
+        
+        /// <summary>
+        ///   Overrides the current thread's CurrentUICulture property for all
+        ///   resource lookups using this strongly typed resource class.
+        /// </summary>
+        public static global::System.Globalization.CultureInfo Culture {
+            get {
+                return resourceCulture;
+            }
+            set {
+                resourceCulture = value;
+            }
+        }
+
+        public static string FileBrowserDlgTitleUpload {
+            get {
+                return ResourceManager.GetString("FileBrowserDlgTitleUpload", resourceCulture);
+            }
+        }
+
+        public static string FileBrowserWaitForFileUpload {
+            get {
+                return ResourceManager.GetString("FileBrowserWaitForFileUpload", resourceCulture);
+            }
+        }
+
+        public static string FileBrowserDlgTitle {
+            get {
+                return ResourceManager.GetString("FileBrowserDlgTitle", resourceCulture);
+            }
+        }
+
+        public static string FileBrowserWaitContent {
+            get {
+                return ResourceManager.GetString("FileBrowserWaitContent", resourceCulture);
+            }
+        }
+    }
+}
