@@ -11,11 +11,11 @@ namespace RensaNor.CodeUtilSharp.Protocol;
 public sealed record ReaderPacket
 {
     /// <summary> Unknown and header </summary>
-    [field: FieldOrder(0)]
+    [FieldOrder(0)]
     public UnknownAndHeader Unknown { get; init; } = new();
 
     /// <summary> Packet version </summary>
-    [field: FieldOrder(1), FieldLength(1)]
+    [FieldOrder(1), FieldLength(1)]
     public byte PacketVersion
     {
         get => 0x31;
@@ -30,36 +30,36 @@ public sealed record ReaderPacket
     }
 
     /// <summary> Packet length </summary>
-    [field: FieldOrder(2), FieldLength(2), FieldEndianness(Endianness.Big)]
+    [FieldOrder(2), FieldLength(2), FieldEndianness(Endianness.Big)]
     public ushort PacketLength { get; set; }
 
     /// <summary> Destination address </summary>
-    [field: FieldOrder(3), FieldLength(4)]
-    [field: FieldCrc16(nameof(Crc16), Polynomial = 0x1021, InitialValue = 0x0000)]
+    [FieldOrder(3), FieldLength(4)]
+    [FieldCrc16(nameof(Crc16), Polynomial = 0x1021, InitialValue = 0x0000)]
     public required Address DestinationAddress { get; set; }
 
     /// <summary> Source address </summary>
-    [field: FieldOrder(4), FieldLength(4)]
-    [field: FieldCrc16(nameof(Crc16), Polynomial = 0x1021, InitialValue = 0x0000)]
+    [FieldOrder(4), FieldLength(4)]
+    [FieldCrc16(nameof(Crc16), Polynomial = 0x1021, InitialValue = 0x0000)]
     public required Address SourceAddress { get; set; }
 
     /// <summary> Protocol type </summary>
-    [field: FieldOrder(5), FieldLength(1)]
-    [field: FieldCrc16(nameof(Crc16), Polynomial = 0x1021, InitialValue = 0x0000)]
+    [FieldOrder(5), FieldLength(1)]
+    [FieldCrc16(nameof(Crc16), Polynomial = 0x1021, InitialValue = 0x0000)]
     public TProtocolType ProtocolType { get; init; }
 
     /// <summary> Actual message </summary>
-    [field: FieldOrder(6),
+    [FieldOrder(6),
             FieldLength(nameof(PacketLength),
                         ConverterType = typeof(SubtractionBinarySerializationConverter),
                         ConverterParameter = 11)]
-    [field: FieldCrc16(nameof(Crc16), Polynomial = 0x1021, InitialValue = 0x0000)]
-    [field: Subtype(nameof(ProtocolType), TProtocolType.Packet, typeof(PacketProtocolPayload))]
-    [field: Subtype(nameof(ProtocolType), TProtocolType.Connection, typeof(ConnectionProtocolPayload))]
+    [FieldCrc16(nameof(Crc16), Polynomial = 0x1021, InitialValue = 0x0000)]
+    [Subtype(nameof(ProtocolType), TProtocolType.Packet, typeof(PacketProtocolPayload))]
+    [Subtype(nameof(ProtocolType), TProtocolType.Connection, typeof(ConnectionProtocolPayload))]
     public required ProtocolPayload Payload { get; init; }
 
     /// <summary> Crc16 </summary>
-    [field: FieldOrder(7), FieldLength(2), FieldEndianness(Endianness.Big)]
+    [FieldOrder(7), FieldLength(2), FieldEndianness(Endianness.Big)]
     public ushort Crc16 { get; set; }
 
     /// <summary>

@@ -1,3 +1,4 @@
+using System.Buffers.Binary;
 using BinarySerialization;
 
 namespace RensaNor.CodeUtilSharp.Protocol.PacketLayer;
@@ -9,8 +10,8 @@ namespace RensaNor.CodeUtilSharp.Protocol.PacketLayer;
 public sealed record PacketLayer
 {
     /// <summary> Start of frame </summary>
-    [field: FieldOrder(0)]
-    [field: FieldLength(3)]
+    [FieldOrder(0)]
+    [FieldLength(3)]
     public required string StartOfFrame
     {
         // Split so the escape reads as \x01 alone; "\x01CT" would parse \x01C as one character,
@@ -26,7 +27,7 @@ public sealed record PacketLayer
     }
 
     /// <summary> Packet version </summary>
-    [field: FieldOrder(1), FieldLength(1)]
+    [FieldOrder(1), FieldLength(1)]
     public required byte PacketVersion
     {
         get => 0x31;
@@ -39,50 +40,67 @@ public sealed record PacketLayer
     }
 
     /// <summary> Packet length </summary>
-    [field: FieldOrder(2), FieldLength(2), FieldEndianness(Endianness.Big)]
+    [FieldOrder(2), FieldLength(2), FieldEndianness(Endianness.Big)]
     public required ushort PacketLength { get; set; }
 
     /// <summary> Destination address </summary>
-    [field: FieldOrder(3), FieldLength(4)]
-    [field: FieldCrc16(nameof(Crc16), Polynomial = 0x1021, InitialValue = 0x0000)]
+    [FieldOrder(3), FieldLength(4)]
+    [FieldCrc16(nameof(Crc16), Polynomial = 0x1021, InitialValue = 0x0000)]
     public required Address DestinationAddress { get; set; }
 
     /// <summary> Source address </summary>
-    [field: FieldOrder(4), FieldLength(4)]
-    [field: FieldCrc16(nameof(Crc16), Polynomial = 0x1021, InitialValue = 0x0000)]
+    [FieldOrder(4), FieldLength(4)]
+    [FieldCrc16(nameof(Crc16), Polynomial = 0x1021, InitialValue = 0x0000)]
     public required Address SourceAddress { get; set; }
 
     /// <summary> Protocol type </summary>
-    [field: FieldOrder(5), FieldLength(1)]
-    [field: FieldCrc16(nameof(Crc16), Polynomial = 0x1021, InitialValue = 0x0000)]
+    [FieldOrder(5), FieldLength(1)]
+    [FieldCrc16(nameof(Crc16), Polynomial = 0x1021, InitialValue = 0x0000)]
     public required byte ProtocolType { get; set; }
 
     /// <summary> Actual message </summary>
-    [field: FieldOrder(6), FieldLength(nameof(PacketLength), ConverterType = typeof(SubtractionConverter), ConverterParameter = 11)]
-    [field: FieldCrc16(nameof(Crc16), Polynomial = 0x1021, InitialValue = 0x0000)]
+    [FieldOrder(6), FieldLength(nameof(PacketLength), ConverterType = typeof(SubtractionConverter), ConverterParameter = 11)]
+    [FieldCrc16(nameof(Crc16), Polynomial = 0x1021, InitialValue = 0x0000)]
     public required byte[] Payload { get; set; }
 
     /// <summary> Crc16 </summary>
-    [field: FieldOrder(7), FieldLength(2), FieldEndianness(Endianness.Big)]
+    [FieldOrder(7), FieldLength(2), FieldEndianness(Endianness.Big)]
     public ushort Crc16 { get; set; }
 }
 
 /// <summary>
-/// Bit widths 2 + 2 + 28 give the same 32-bit layout as ReaderPacket.Address, with the device type
-/// in the top two bits.
+/// Bit widths 2 + 2 + 28 in one big-endian 32-bit word, the same layout as ReaderPacket.Address, with
+/// the device type in the top two bits; Serialize and Deserialize write that word.
 /// </summary>
-public record Address
+public record Address : IBinarySerializable
 {
-    [field: FieldOrder(0)]
-    [field: FieldBitLength(2)]
+    [FieldOrder(0)]
+    [FieldBitLength(2)]
     public DeviceType DeviceType { get; set; }
 
-    [field: FieldOrder(1)]
-    [field: FieldBitLength(2)]
+    [FieldOrder(1)]
+    [FieldBitLength(2)]
     public byte Reserved { get; set; }
 
-    [field: FieldOrder(2)]
-    [field: FieldBitLength(28)]
-    [field: FieldEndianness(Endianness.Big)]
+    [FieldOrder(2)]
+    [FieldBitLength(28)]
+    [FieldEndianness(Endianness.Big)]
     public uint DeviceAddress { get; set; }
+
+    public void Serialize(Stream stream, Endianness endianness, BinarySerializationContext serializationContext)
+    {
+        Span<byte> buffer = stackalloc byte[4];
+        BinaryPrimitives.WriteUInt32BigEndian(buffer, (uint)DeviceType << 30 | (uint)Reserved << 28 | DeviceAddress);
+        stream.Write(buffer);
+    }
+
+    public void Deserialize(Stream stream, Endianness endianness, BinarySerializationContext serializationContext)
+    {
+        Span<byte> buffer = stackalloc byte[4];
+        stream.ReadExactly(buffer);
+        var uint32 = BinaryPrimitives.ReadUInt32BigEndian(buffer);
+        DeviceType = (DeviceType)(byte)(uint32 >> 30);
+        Reserved = (byte)(uint32 >> 28 & 0b11);
+        DeviceAddress = uint32 & 0x0FFFFFFF;
+    }
 }

@@ -42,6 +42,11 @@ internal abstract class CodeUtil2Device(CodeUtil2DeviceHandle handle, ILogger lo
 
     public IObservable<bool> IsOpen => this._isOpen;
 
+    /// <summary>
+    /// A device the native library lists is available; relay devices tell by polling.
+    /// </summary>
+    public virtual IObservable<bool> IsAvailable => Observable.Return(true);
+
     protected bool EnsureIsOpen()
     {
         // The return value is always true. Failure is reported only by the exception.

@@ -33,6 +33,7 @@ internal class CodeUtil2DeviceManager(
     private readonly ILogger<CodeUtil2DeviceManager> logger = loggerFactory.CreateLogger<CodeUtil2DeviceManager>();
     private IObservableCache<IDevice, string>? _devices;
     private readonly Subject<Unit> _refresh = new();
+    private readonly TaskCompletionSource _devicesBuilt = new(TaskCreationOptions.RunContinuationsAsynchronously);
 
     /// <summary>
     /// Indexed cache for the located devices.
@@ -124,7 +125,7 @@ internal class CodeUtil2DeviceManager(
 
         var discoveredDevices = device
             .Log(logger, LogLevel.Trace, "parsing cu2 message")
-            .SelectMany(async (e, cancellationToken) =>
+            .SelectMany(async (Cu2EventArgs e, CancellationToken cancellationToken) =>
             {
                 // Raw ampersands in device paths would make the XML invalid, so they are escaped
                 // before parsing; an already-escaped entity would be double-escaped.
@@ -151,10 +152,21 @@ internal class CodeUtil2DeviceManager(
         // The first refresh must come after the pipeline is subscribed, or the initial device list
         // would be lost.
         Refresh();
+        _devicesBuilt.TrySetResult();
 
         // Keeps the service alive until shutdown; the cancellation then surfaces as
         // TaskCanceledException.
         await Task.Delay(-1, stoppingToken);
+    }
+
+    /// <summary>
+    /// The host runs ExecuteAsync in the background, so starting waits until Devices is built (a
+    /// failed start is thrown here), and consumers can read Devices once the host has started.
+    /// </summary>
+    public override async Task StartAsync(CancellationToken cancellationToken)
+    {
+        await base.StartAsync(cancellationToken);
+        if (await Task.WhenAny(_devicesBuilt.Task, ExecuteTask!) != _devicesBuilt.Task) await ExecuteTask!;
     }
 
     public void Refresh()

@@ -47,7 +47,7 @@ internal abstract class CodeUtil2HidVendorDevice(
     CodeUtil2DeviceHandle handle,
     ILogger<CodeUtil2DeviceManager> logger,
     string path
-) : CodeUtil2Device(handle, logger, path),
+) : CodeUtil2Device(handle, logger, path), IDevice,
     ICanSwitchToHidKeyboardMode, ICanUpdateFirmware, ICanInstallLicense
 {
     private readonly CodeUtil2DeviceHandle _handle = handle;
@@ -72,7 +72,7 @@ internal abstract class CodeUtil2HidVendorDevice(
     /// <summary>
     /// A new set is built on every read, so callers cannot change what later reads return.
     /// </summary>
-    public IReadOnlySet<string> SupportedFirmwareExtensions => new HashSet<string>
+    public IReadOnlySet<string> SupportedFirmwareExtensions => new System.Collections.Generic.HashSet<string>
     {
         "*.crcaz", "*.crvfw", "*.bin"
     };
@@ -104,9 +104,9 @@ internal abstract class CodeUtil2HidVendorDevice(
                             // The callback ends the observable: success completes it, the
                             // did-not-download status faults it, and any other status forwards the
                             // percentage.
-                            if (status == CodeFileDownloadStatus.DowloadFinishedSuccesfully)
+                            if (status == CodeFileDownloadStatus.FileComplete)
                                 observer.OnCompleted();
-                            else if (status == CodeFileDownloadStatus.ErrorDidNotDownload)
+                            else if (status == CodeFileDownloadStatus.FileDownloadError)
                                 observer.OnError(new Exception("Failed to install license"));
                             else
                                 observer.OnNext(p);
@@ -212,9 +212,9 @@ internal abstract class CodeUtil2HidVendorDevice(
     {
         // A progress of 100 counts as finished even when the status is not the success status, so
         // completion is reported once the count reaches 100.
-        if (status == CodeFileDownloadStatus.DowloadFinishedSuccesfully || progress == 100)
+        if (status == CodeFileDownloadStatus.FileComplete || progress == 100)
             return CreateFinishedUpdateInfo();
-        if (status == CodeFileDownloadStatus.ErrorDidNotDownload)
+        if (status == CodeFileDownloadStatus.FileDownloadError)
             return CreateErrorPartialUpdateInfo();
         var updateProgress = new PartialFirmwareInstallProgress
         {
@@ -256,6 +256,6 @@ internal sealed class CodeUtil2DefaultHidVendorDevice(
     string path
 ) : CodeUtil2HidVendorDevice(handle, logger, path)
 {
-    protected override bool IsDualField => false;
+    protected override bool IsDualField => true;
 }
 #endregion

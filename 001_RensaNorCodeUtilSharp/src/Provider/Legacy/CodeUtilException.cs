@@ -15,9 +15,10 @@ internal class CodeUtilException : Exception
     }
 
     /// <summary>
-    /// The body is empty, so calling this never throws.
+    /// Throws a CodeUtilException for a negative (failed) native result; zero and positive results pass.
     /// </summary>
     public static void ThrowIfError(int errorCode, string? message = null)
     {
+        if (errorCode < 0) throw new CodeUtilException(errorCode, message);
     }
 }

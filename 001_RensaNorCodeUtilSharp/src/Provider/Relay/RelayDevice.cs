@@ -25,6 +25,16 @@ internal class RelayDevice : CodeUtil2Device, ICanResetReader, ICanUpdateFirmwar
     private readonly ISchedulerProvider _scheduler;
     private readonly IRtaRelayApi _rtaRelayApi;
 
+    public RelayDevice(Native.Legacy.CodeUtil2DeviceHandle handle, IPAddress ip, ISchedulerProvider scheduler, ILogger logger,
+        IRtaRelayApi rtaRelayApi) : base(handle, logger, ip.ToString())
+    {
+        _ip = ip;
+        _scheduler = scheduler;
+        _rtaRelayApi = rtaRelayApi;
+        // A relay is updated from the zipped update package that UpdateFirmwareAsync opens.
+        SupportedFirmwareExtensions = new HashSet<string> { "*.ufw" };
+    }
+
     private readonly Subject<IFirmwareUpdateProgress> _internalFirmwareUpdateProgress = new();
     private IConnectableObservable<IFirmwareUpdateProgress>? _firmwareUpdateProgress;
     /// <summary>
@@ -88,6 +98,7 @@ internal class RelayDevice : CodeUtil2Device, ICanResetReader, ICanUpdateFirmwar
     private IConnectableObservable<Notification<IApiResponse<StateResponse>>> ConnectableDeviceState =>
         _deviceState ??= StatusHeartbeat
             .SelectMany(_ => _rtaRelayApi.GetStateAsync())
+            .Select(static r => r.HasRequestError(out var error) ? throw error : r) // Refit returns a failed request as a response
             .Materialize()
             .Repeat() // apparently we must?
             .Publish();
@@ -205,12 +216,12 @@ internal class RelayDevice : CodeUtil2Device, ICanResetReader, ICanUpdateFirmwar
                 // Subscribed before any upload and before BeginUpdate, so neither the completion
                 // nor an early error is missed. It completes on UpdateCompleted. It faults with
                 // RelayFirmwareUpdateException on the first progress item with an error other than
-                // None.
+                // Ok.
                 progressTask = FirmwareUpdateProgress
                     .SelectMany(static x => x switch
                     {
                         UpdateCompleted => Observable.Return(Unit.Default),
-                        RelayFirmwareInstallProgress { UpdateError: var ex and not UpdateError.None }
+                        RelayFirmwareInstallProgress { UpdateError: var ex and not UpdateError.Ok }
                          => Observable.Throw<Unit>(new RelayFirmwareUpdateException(ex)),
                         _ => Observable.Empty<Unit>()
                     })

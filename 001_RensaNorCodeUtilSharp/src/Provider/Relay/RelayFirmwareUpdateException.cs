@@ -10,4 +10,9 @@ using System;
 class RelayFirmwareUpdateException : Exception
 {
 	public UpdateError? Error { get; }
+
+	public RelayFirmwareUpdateException(UpdateError error) : base($"Firmware update failed: {error}")
+	{
+		Error = error;
+	}
 }

@@ -15,7 +15,7 @@ namespace Refit.Implementation
     [global::RensaNor.CodeUtilSharpRefitInternalGenerated.Preserve]
     [global::System.Reflection.Obfuscation(Exclude=true)]
     [global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
-    static class Generated
+    static class GeneratedRensaNor_CodeUtilSharp
     {
         /// <summary>
         /// The module initializer runs when the assembly loads. Its empty body exists only so
@@ -23,7 +23,7 @@ namespace Refit.Implementation
         /// a trimmed build.
         /// </summary>
         [global::System.Runtime.CompilerServices.ModuleInitializer]
-        [global::System.Diagnostics.CodeAnalysis.DynamicDependency(global::System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.All, typeof(Generated))]
+        [global::System.Diagnostics.CodeAnalysis.DynamicDependency(global::System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.All, typeof(GeneratedRensaNor_CodeUtilSharp))]
 
         public static void Initialize() { }
 

@@ -1,0 +1,6 @@
+namespace RensaNor.CodeUtilSharp.Protocol;
+
+/// <summary>
+/// The message of a ReaderPacket; its subtype follows the packet's ProtocolType.
+/// </summary>
+public abstract record ProtocolPayload;
