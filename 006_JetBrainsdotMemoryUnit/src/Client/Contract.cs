@@ -23,7 +23,7 @@ namespace JetBrains.dotMemoryUnit.Client
         
         public static void SetDotMemoryUnitFrameworkProxyType(Type type, string factoryId)
         {
-            SetDotMemoryUnitFrameworkProxyType(type.FullName, type.Assembly.CodeBase, factoryId);
+            SetDotMemoryUnitFrameworkProxyType(type.FullName, type.Assembly.Location, factoryId);
         }
 
         /// <summary>
