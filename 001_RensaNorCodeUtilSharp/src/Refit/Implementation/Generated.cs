@@ -19,7 +19,7 @@ namespace Refit.Implementation
     {
         /// <summary>
         /// The module initializer runs when the assembly loads. Its empty body exists only so
-        /// DynamicDependency can root every member of Generated, and the nested client with it, for
+        /// DynamicDependency can root every member of this class, and the nested client with it, for
         /// a trimmed build.
         /// </summary>
         [global::System.Runtime.CompilerServices.ModuleInitializer]
