@@ -2,6 +2,7 @@ using System.IO.Compression;
 using System.Reactive.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
+using DynamicData;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
@@ -42,17 +43,16 @@ public sealed class RelayDeviceTests : IAsyncLifetime
         builder.Services.AddLogging().AddSingleton<ISchedulerProvider, FastSchedulerProvider>().AddDeviceServices();
         _host = builder.Build();
         await _host.StartAsync();
-        var manager = _host.Services.GetRequiredService<IDeviceManager>();
-        for (var tries = 0; _device is null && tries < 200; tries++)
+        try
         {
-            await Task.Delay(25);
-            try { _device = manager.Devices.Items.SingleOrDefault()!; }
-            catch (InvalidOperationException) { } // the hosted manager has not built its cache yet
+            _device = (await _host.Services.GetRequiredService<IDeviceManager>().Devices.Connect().ToCollection()
+                .Select(static devices => devices.SingleOrDefault()).FirstAsync(static device => device is not null)
+                .Timeout(TimeSpan.FromSeconds(5)))!;
         }
-        if (_device is null)
+        catch
         {
             await DisposeAsync(); // xunit does not, when this fails
-            throw new TimeoutException("no relay reader found");
+            throw;
         }
     }
 
