@@ -12,6 +12,11 @@
 // What the runtime cannot measure is answered as 0: every object count, any set or traffic narrowed
 // by type, interface, namespace or assembly, the new/dead/survived objects of a difference, retained
 // objects. Grouped by type, it gives a row of zeros for each loaded type that a filter names.
+//
+// It also does the profiler's part for [AssertTraffic]: at TestStart it keeps the test method's valid
+// AssertTrafficAttributes and, when there are any, takes a snapshot; at TestEnd it takes another,
+// evaluates each attribute's query between the two and throws AssertTrafficException when a size
+// limit that is set is exceeded (object counts answer 0, so an object-count limit never is).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -34,6 +39,8 @@ namespace DotMemoryUnitStandIn
     private readonly List<string> myEvents = new List<string>();
     private Version myLibraryVersion;
     private string myTest;
+    private List<AssertTrafficAttribute> myTrafficLimits = new List<AssertTrafficAttribute>();
+    private int myTrafficStart;
     private int mySaveCount;
 
     private class Snapshot
@@ -76,6 +83,11 @@ namespace DotMemoryUnitStandIn
     {
       myTest = testMethod == null ? "(unnamed test)" : testMethod.DeclaringType + "." + testMethod.Name;
       myEvents.Add("start " + myTest);
+      myTrafficLimits = testMethod == null
+        ? new List<AssertTrafficAttribute>()
+        : testMethod.GetCustomAttributes(typeof(AssertTrafficAttribute), true).Cast<AssertTrafficAttribute>().Where(limit => limit.Valid).ToList();
+      if (myTrafficLimits.Count > 0)
+        myTrafficStart = GetSnapshot();
     }
 
     public void SetTestFailed()
@@ -91,6 +103,18 @@ namespace DotMemoryUnitStandIn
     public void TestEnd()
     {
       myEvents.Add("end " + myTest);
+      if (myTrafficLimits.Count == 0)
+        return;
+      var end = GetSnapshot();
+      var limits = myTrafficLimits;
+      myTrafficLimits = new List<AssertTrafficAttribute>();
+      foreach (var limit in limits)
+      {
+        var allocated = EvaluateTrafficLine(limit.CreateQuery(myTrafficStart, end).Expressions).Allocated;
+        if (limit.AllocatedSizeInBytes >= 0 && allocated.SizeInBytes > limit.AllocatedSizeInBytes)
+          throw new AssertTrafficException(string.Format("{0}: allocated {1} bytes, more than the {2} bytes that [AssertTraffic] allows.",
+            myTest, allocated.SizeInBytes, limit.AllocatedSizeInBytes));
+      }
     }
 
     public int GetSnapshot()

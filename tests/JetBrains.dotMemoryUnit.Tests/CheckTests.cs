@@ -35,6 +35,15 @@ namespace JetBrains.dotMemoryUnit.Tests
         Assert.Contains("failed on memory check", Profiler.SavedWorkspace());
       });
     }
+
+    [Fact]
+    public void AssertTrafficOnTheTestIsCheckedAtTestEnd()
+    {
+      Profiler.InTest([AssertTraffic(AllocatedSizeInBytes = 100000)] () => GC.KeepAlive(new byte[1000]));
+      var error = Assert.Throws<AssertTrafficException>(() =>
+        Profiler.InTest([AssertTraffic(AllocatedSizeInBytes = 100000)] () => GC.KeepAlive(new byte[2000000])));
+      Assert.Contains("more than the 100000 bytes", error.Message);
+    }
   }
 
   /// <summary>
