@@ -23,7 +23,7 @@ public sealed class ReaderPacketSerDesService : IReaderPacketSerDesService
 
     public Task<ReaderPacket> ParsePacketAsync(Stream stream, CancellationToken cancellationToken)
     {
-        return _serializer.DeserializeAsync<ReaderPacket>(stream);
+        return _serializer.DeserializeAsync<ReaderPacket>(stream, cancellationToken);
     }
 
     public Task SerializePacketAsync(Stream stream, ReaderPacket payload, CancellationToken cancellationToken)
