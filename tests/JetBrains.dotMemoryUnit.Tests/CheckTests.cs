@@ -39,10 +39,11 @@ namespace JetBrains.dotMemoryUnit.Tests
     [Fact]
     public void AssertTrafficOnTheTestIsCheckedAtTestEnd()
     {
-      Profiler.InTest([AssertTraffic(AllocatedSizeInBytes = 100000)] () => GC.KeepAlive(new byte[1000]));
+      // The runtime counts what every thread allocates, so the limit leaves room for the test host's own.
+      Profiler.InTest([AssertTraffic(AllocatedSizeInBytes = 1000000)] () => GC.KeepAlive(new byte[1000]));
       var error = Assert.Throws<AssertTrafficException>(() =>
-        Profiler.InTest([AssertTraffic(AllocatedSizeInBytes = 100000)] () => GC.KeepAlive(new byte[2000000])));
-      Assert.Contains("more than the 100000 bytes", error.Message);
+        Profiler.InTest([AssertTraffic(AllocatedSizeInBytes = 1000000)] () => GC.KeepAlive(new byte[4000000])));
+      Assert.Contains("more than the 1000000 bytes", error.Message);
     }
   }
 
