@@ -46,6 +46,22 @@ public class LegacyDeviceTests
 
         Assert.Equal("CDOPSN"u8.ToArray(), await serial.SendCommandForResponseAsync("CDOPSN", null!));
 
+        // Data the reader sends on its own (queued here behind a capture held up in its image callback)
+        // is not taken for the reply.
+        using (var capturing = new ManualResetEventSlim())
+        using (var release = new ManualResetEventSlim())
+        using (serial.ReceivedImageDataStream.Take(1).Subscribe(_ => { capturing.Set(); release.Wait(); }))
+        {
+            var handle = nint.Parse(serial.DeviceId);
+            readers.Codeutil2.SendCommand(handle, "CDTPXEV1");
+            // Waited for off this thread, which may be the reader's own after the reply above.
+            Assert.True(await Task.Run(() => capturing.Wait(TimeSpan.FromSeconds(5))));
+            readers.Codeutil2.SendCommand(handle, "SCAN");
+            var reply = serial.SendCommandForResponseAsync("CDOPSN", data => data.SequenceEqual("CDOPSN"u8.ToArray()));
+            release.Set();
+            Assert.Equal("CDOPSN"u8.ToArray(), await reply);
+        }
+
         await serial.CloseAsync(CancellationToken.None);
         Assert.False(await serial.IsOpen.FirstAsync());
         await Assert.ThrowsAsync<CodeUtilException>(() => serial.SendCommandForResponseAsync("CDOPSN", null!));

@@ -2,6 +2,7 @@ using System.Net;
 using System.Net.NetworkInformation;
 using RensaNor.CodeUtilSharp.Networking;
 using RensaNor.CodeUtilSharp.Provider.Legacy;
+using RensaNor.CodeUtilSharp.Provider.Relay;
 
 namespace RensaNor.CodeUtilSharp.Tests;
 
@@ -16,6 +17,13 @@ public class NetworkingAndErrorTests
         var broadcast = loopback.GetIPProperties().GetBroadcastAddresses();
 
         Assert.Equal([IPAddress.Parse("127.255.255.255")], broadcast);
+    }
+
+    [Fact]
+    public void RelayUriHasTheReaderAddressAsItsHost()
+    {
+        Assert.Equal(new Uri("http://127.0.0.1/"), IPAddress.Loopback.BuildUri().Uri);
+        Assert.Equal(new Uri("http://[::1]/"), IPAddress.IPv6Loopback.BuildUri().Uri);
     }
 
     [Fact]

@@ -135,7 +135,7 @@ public sealed record ReaderPacket
         {
             Span<byte> buffer = stackalloc byte[4];
 
-            stream.Read(buffer);
+            stream.ReadExactly(buffer);
 
             var uint32 = BinaryPrimitives.ReadUInt32BigEndian(buffer);
 

@@ -104,12 +104,11 @@ internal abstract class CodeUtil2Device(CodeUtil2DeviceHandle handle, ILogger lo
         try
         {
             // Subscribe before sending, because the subject replays nothing and a fast reply would
-            // otherwise be lost. The first received data of any type completes the wait. The
-            // command lock is what ties that data to this command. No data within five seconds
-            // gives a TimeoutException.
+            // otherwise be lost. The first received data that isResponse accepts (any data when it
+            // is null) completes the wait. No such data within five seconds gives a TimeoutException.
             Task<byte[]> r = this.ReceivedDataStream
                 .Select(x => Encoding.ASCII.GetBytes(x.Data))
-                .FirstAsync()
+                .FirstAsync(x => isResponse?.Invoke(x) ?? true)
                 .Timeout(5.Seconds())
                 .ToTask(cancellationToken);
 

@@ -137,18 +137,18 @@ internal abstract class CodeUtil2HidVendorDevice(
         if (cancellationToken.IsCancellationRequested)
             return;
         var tempFile = string.Empty;
+        var reservedFile = string.Empty;
         Task progressTask;
         try
         {
             using (CommandLock.Lock(cancellationToken))
             using (Logger.BeginScope("Updating device {Handle}", Handle.Handle))
             {
-                // GetTempFileName creates an empty file, and the name actually used appends
-                // firmwareFileName to it, so that empty file stays behind; only the combined path
-                // is removed in finally.
-                tempFile = Path.GetTempFileName();
-                tempFile = Path.Combine(Path.GetDirectoryName(tempFile)!,
-                    Path.GetFileName(tempFile) + firmwareFileName);
+                // GetTempFileName creates an empty file that reserves the name, and the name
+                // actually used appends firmwareFileName to it; finally removes both.
+                reservedFile = Path.GetTempFileName();
+                tempFile = Path.Combine(Path.GetDirectoryName(reservedFile)!,
+                    Path.GetFileName(reservedFile) + firmwareFileName);
                 var updateProgress = new PartialFirmwareInstallProgress
                 {
                     PercentDone = 0,
@@ -201,10 +201,12 @@ internal abstract class CodeUtil2HidVendorDevice(
         }
         finally
         {
-            // tempFile is still empty when the lock or GetTempFileName throws; File.Exists returns
+            // The paths are still empty when the lock or GetTempFileName throws; File.Exists returns
             // false for an empty path, so nothing is deleted.
             if (File.Exists(tempFile))
                 File.Delete(tempFile);
+            if (File.Exists(reservedFile))
+                File.Delete(reservedFile);
         }
     }
 
