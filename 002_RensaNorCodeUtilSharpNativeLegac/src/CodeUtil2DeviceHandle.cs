@@ -46,6 +46,11 @@ public sealed class CodeUtil2DeviceHandle : IDisposable
     // A second Dispose does nothing, so the native device is destroyed and each GCHandle freed at
     // most once.
     if (_isDisposed) return;
+    // The device is destroyed first, so the native side stops using the pinned callbacks and
+    // buffers before they are freed. This reads the Handle property, which throws once disposed,
+    // so the flag must only be set after this call.
+    _codeUtil2.DestroyDevice(Handle);
+
     // The list is copied and cleared before the frees, so the stored list is empty by the time
     // Free runs.
     var gcHandles = _gcHandles.ToArray();
@@ -55,9 +60,6 @@ public sealed class CodeUtil2DeviceHandle : IDisposable
       gcHandle.Free();
     }
 
-    // This reads the Handle property, which throws once disposed, so the flag must only be set
-    // after this call.
-    _codeUtil2.DestroyDevice(Handle);
     _isDisposed = true;
   }
   
