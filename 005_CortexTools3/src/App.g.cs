@@ -83,6 +83,7 @@ namespace CortexTools3 {
         private static extern System.IntPtr FindWindow(string className, string windowTitle);
         private const int WM_CLOSE = 0x10;
         private bool _contentLoaded;
+        private bool _isSecondInstance;
         
         [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Security", "CA2104:DoNotDeclareReadOnlyMutableReferenceTypes")]
         [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Design", "CA1064:ExceptionsShouldBePublic")]
@@ -290,6 +291,7 @@ namespace CortexTools3 {
 
             if (!SingleInstance.InitializeAsFirstInstance<CortexTools>(this, Id))
             {
+                _isSecondInstance = true;
                 Current.Shutdown();
             }
         }
@@ -298,6 +300,9 @@ namespace CortexTools3 {
         protected override async void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
+            // A second instance has handed its arguments to the first and is shutting down.
+            if (_isSecondInstance)
+                return;
 
             string country = RegionInfo.CurrentRegion.TwoLetterISORegionName;
 
@@ -409,11 +414,13 @@ namespace CortexTools3 {
                         MessageBox.Show("There was a problem closing one of the processes that cannot be running parallel to this application, so this application is being forced to close itself down.\n\r\n" +
                             "Here is the error message : " + exc.Message + "\r\n", "Closing CortexTools2");
                         this.Shutdown();
+                        return;
                     }
                 }
                 else
                 {
                     this.Shutdown();
+                    return;
                 }
             }
         }

@@ -196,11 +196,11 @@ namespace CortexTools3.Services
 
             if (bShow)
             {
-                waitDialog = new WaitDialog { Owner = WndParent, Title = WaitDialogRes.FileBrowserDlgTitleUpload, LoadingContent = WaitDialogRes.FileBrowserWaitForFileUpload };
-                // Show must run on the dispatcher's thread. Calls from other threads go through
-                // Invoke, which waits until the dialog has been shown.
+                // The dialog must be made and shown on the dispatcher's thread. Calls from other
+                // threads go through Invoke, which waits until the dialog has been shown.
                 if (dispatcher.CheckAccess())
                 {
+                  waitDialog = new WaitDialog { Owner = WndParent, Title = WaitDialogRes.FileBrowserDlgTitleUpload, LoadingContent = WaitDialogRes.FileBrowserWaitForFileUpload };
                   waitDialog.Show();
                 }
                 else
@@ -208,6 +208,7 @@ namespace CortexTools3.Services
                     
                     System.Windows.Application.Current.Dispatcher.Invoke(new Action(() =>
                     {
+                        waitDialog = new WaitDialog { Owner = WndParent, Title = WaitDialogRes.FileBrowserDlgTitleUpload, LoadingContent = WaitDialogRes.FileBrowserWaitForFileUpload };
                         waitDialog.Show();
                     }));
                 }
@@ -227,10 +228,9 @@ namespace CortexTools3.Services
         {
             if (bShow)
             {
-                waitDialog = new WaitDialog { Owner = WndParent, Title = WaitDialogRes.FileBrowserDlgTitle, LoadingContent = WaitDialogRes.FileBrowserWaitContent };
-
                 if(dispatcher.CheckAccess())
                 {
+                    waitDialog = new WaitDialog { Owner = WndParent, Title = WaitDialogRes.FileBrowserDlgTitle, LoadingContent = WaitDialogRes.FileBrowserWaitContent };
                     waitDialog.Show();
                 }
                 else
@@ -238,6 +238,7 @@ namespace CortexTools3.Services
                     
                     System.Windows.Application.Current.Dispatcher.Invoke(new Action(() =>
                     {
+                        waitDialog = new WaitDialog { Owner = WndParent, Title = WaitDialogRes.FileBrowserDlgTitle, LoadingContent = WaitDialogRes.FileBrowserWaitContent };
                         waitDialog.Show();
                     }));
                 }
@@ -278,10 +279,11 @@ namespace CortexTools3.Services
                     else
                     {
                         
-                       System.Windows.Application.Current.Dispatcher.Invoke(new Action(() =>
+                       return System.Windows.Application.Current.Dispatcher.Invoke(() =>
                        {                    
                             dlg = new SerialConfigurationDialog { Owner = WndParent,  DataContext = ViewModel };                    
-                       }));
+                            return (bool)dlg.ShowDialog();
+                       });
                     }
 
                 }

@@ -25,9 +25,9 @@ namespace CortexTools3.View
         Window IDialogService.Owner
         {
             get { return owner; }
-            set { owner = value; }
+            set { owner = value; Owner = value; }
         }
-        private Window owner = new Window();
+        private Window owner;
         public VendorModeDialog()
         {
             InitializeComponent();
@@ -39,6 +39,7 @@ namespace CortexTools3.View
         public VendorModeDialog(Window dlgOwner) : this()
         {
             this.owner = dlgOwner;
+            Owner = dlgOwner;
         }
 
 
