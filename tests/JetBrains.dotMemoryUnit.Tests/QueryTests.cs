@@ -48,6 +48,8 @@ namespace JetBrains.dotMemoryUnit.Tests
     {
       Assert.Contains("interface", Assert.Throws<ArgumentException>(() => ObjectProperty.Instance.Type.Is<IWidget>()).Message);
       Assert.Contains("interface", Assert.Throws<ArgumentException>(() => ObjectProperty.Instance.Interface.Is<Widget>()).Message);
+      // An abstract class is a type that objects can be of.
+      Assert.NotNull(ObjectProperty.Instance.Type.Is<System.IO.Stream>());
     }
 
     [Fact]

@@ -39,8 +39,8 @@ namespace JetBrains.dotMemoryUnit.Properties
 
     protected override void AssertArguments(Type[] typeList)
     {
-      // Abstract classes are rejected too, since only concrete types can have instances.
-      if (typeList.Any(type => type.IsInterface || type.IsAbstract))
+      // Interfaces go through the Interface property; abstract classes are accepted here.
+      if (typeList.Any(type => type.IsInterface))
       {
         throw new ArgumentException(Resources.TypeProperty_NotTypeException);
       }
