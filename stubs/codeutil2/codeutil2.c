@@ -1,7 +1,7 @@
 /*
  * STAND-IN for the native CodeUtil2 reader driver (libCodeUtil2.so), which cannot be had here.
  * It simulates barcode readers plainly; no hardware is touched. It exports the 27 Code_* entry points
- * that 002's CodeUtil2.cs imports, with the signatures its LibraryImports declare.
+ * that RensaNor.CodeUtilSharp.Native.Legacy's CodeUtil2.cs imports, with the signatures its LibraryImports declare.
  *
  * Setting: environment variable CODEUTIL2_DEVICES lists the readers, entries separated by ';', each
  * "Type=path" with Type one of the XmlEnum names of CommunicationType (Serial_Port, Hid_Keyboard,
@@ -44,7 +44,7 @@
 #define DEFAULT_DEVICES "Hid_Vendor=usb-1;Serial_Port=/dev/ttyS0"
 
 enum { E_ARG = -1, E_HANDLE = -2, E_NOT_OPEN = -3, E_GONE = -4, E_FILE = -5, E_BUFFER = -6, E_MODE = -7 };
-/* CodeFileDownloadStatus and FileType of 002 */
+/* CodeFileDownloadStatus and FileType of RensaNor.CodeUtilSharp.Native.Legacy */
 enum { FILE_ERROR = -1, FILE_DOWNLOADING = 0, FILE_INSTALLING, DEVICE_REBOOTING, DEVICE_DISCONNECTED,
        DEVICE_CONNECTED, FILE_COMPLETE, FILE_UPLOADING };
 enum { TYPE_FIRMWARE = 0, TYPE_LICENSE = 1 };

@@ -1,8 +1,8 @@
 // Stand-in for the relay barcode reader's web API, a device that cannot be had here. It serves, plainly, every route
-// that 001's IRtaRelayApi calls, keeps what it was sent (in RelayReader) and prints each command it gets.
+// that RensaNor.CodeUtilSharp's IRtaRelayApi calls, keeps what it was sent (in RelayReader) and prints each command it gets.
 // By hand: dotnet run --project stubs/relay [-- --urls http://127.0.0.1:8080]; tests: await RelayServer.StartAsync().
 // manifest.dat: nothing in the client says its format, so this takes the plainest one: UTF-8 text, one file name per
-// line (blank lines skipped). Progress events carry 001's UpdateStage/UpdateError values as JSON numbers.
+// line (blank lines skipped). Progress events carry RensaNor.CodeUtilSharp's UpdateStage/UpdateError values as JSON numbers.
 
 using System.Text;
 using System.Text.Json;
@@ -96,7 +96,7 @@ public static class RelayServer
 /// <summary>What the stand-in reader holds: the update session, web content, identify state and a journal.</summary>
 public sealed class RelayReader
 {
-    const int Applying = 3, Done = 4, SaveFilesFailed = -2; // 001's UpdateStage and UpdateError values
+    const int Applying = 3, Done = 4, SaveFilesFailed = -2; // RensaNor.CodeUtilSharp's UpdateStage and UpdateError values
     static readonly UTF8Encoding StrictUtf8 = new(false, true);
 
     readonly object _gate = new();
