@@ -173,12 +173,12 @@ namespace CortexTools3 {
         {
             // Sample will demonstrate the use of Assembly strong identity and how the runtime will create a store
             // for that assembly with this strong identity.
-            IsolatedStorageFile machineRoaming = IsolatedStorageFile.GetUserStoreForAssembly();
+            IsolatedStorageFile userStore = IsolatedStorageFile.GetUserStoreForAssembly();
 
 
             // Create a stream using Isolated storage.
             using (IsolatedStorageFileStream fs = new IsolatedStorageFileStream("log.txt",
-                             FileMode.Append, FileAccess.Write, machineRoaming))
+                             FileMode.Append, FileAccess.Write, userStore))
             {
                 using (StreamWriter writer = new StreamWriter(fs))
                 {
@@ -196,10 +196,10 @@ namespace CortexTools3 {
         {
             // Sample will demonstrate the use of Assembly strong identity and how the runtime will create a store
             // for that assembly with this strong identity.
-            IsolatedStorageFile machineRoaming = IsolatedStorageFile.GetUserStoreForAssembly();
+            IsolatedStorageFile userStore = IsolatedStorageFile.GetUserStoreForAssembly();
 
             using (IsolatedStorageFileStream fs = new IsolatedStorageFileStream("state.txt",
-                             FileMode.Create, machineRoaming))
+                             FileMode.Create, userStore))
             {
                 using (StreamWriter writer = new StreamWriter(fs))
                 {
