@@ -372,9 +372,9 @@ namespace CortexTools3 {
             foreach (var processName in processNames)
             {
                 string question = MainWindowRes.KeyboardServiceWarning;
-                var cwProcess = System.Diagnostics.Process.GetProcessesByName(processName);
+                var processes = System.Diagnostics.Process.GetProcessesByName(processName);
 
-                if (cwProcess == null || cwProcess.Length == 0)
+                if (processes == null || processes.Length == 0)
                     continue;
 
                 if (processName == "Cortex_Manufacturing")
@@ -390,7 +390,7 @@ namespace CortexTools3 {
 
                     try
                     {
-                        foreach (var proc in cwProcess)
+                        foreach (var proc in processes)
                         {
                             if (processName == "CortexWedge")
                             {
