@@ -182,9 +182,7 @@ namespace CortexTools3 {
             {
                 using (StreamWriter writer = new StreamWriter(fs))
                 {
-                    String toWrite = String.Format("{0}: {1} - {2}", message, exitCode, DateTime.Now);
-
-                    writer.WriteLine(toWrite);
+                    writer.WriteLine(String.Format("{0}: {1} - {2}", message, exitCode, DateTime.Now));
                 }
             }
         }

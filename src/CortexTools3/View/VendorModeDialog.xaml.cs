@@ -31,8 +31,7 @@ namespace CortexTools3.View
         public VendorModeDialog()
         {
             InitializeComponent();
-            string msg = GetMessageStringToSwitch();
-            MessageTextBlock.Text = msg;
+            MessageTextBlock.Text = GetMessageStringToSwitch();
             
         }
 
