@@ -442,7 +442,7 @@ namespace CortexTools3 {
             this.Exit += new System.Windows.ExitEventHandler(this.App_Exit);
             this.StartupUri = new System.Uri("MainWindow.xaml", System.UriKind.Relative);
             
-            #line 1 "..\..\..\..\..\CortexTools3\App.xaml"
+            #line 1 "App.xaml"
             System.Uri resourceLocater = new System.Uri("/CortexTools3;V2.9.0.0;component/app.xaml", System.UriKind.Relative);
             
             #line default
