@@ -52,8 +52,7 @@ public sealed partial class CodeUtil2 : ICodeUtil2
         // that device handle does, not just for this call. Wrapping Invoke gives a new delegate
         // instance that belongs to this handle alone.
         GCHandle gcHandle = devHandle.TakeOwnershipOf(GCHandle.Alloc(new DownloadProgressNotification(progressCallback.Invoke)));
-        var result = Code_DownloadFile((nint)devHandle, fileName, (uint)fileName.Length, fileType, (DownloadProgressNotification)gcHandle.Target!, autoSwitch);
-        return result;
+        return Code_DownloadFile(devHandle, fileName, (uint)fileName.Length, fileType, (DownloadProgressNotification)gcHandle.Target!, autoSwitch);
     }
 
     [LibraryImport(nameof(CodeUtil2))]
@@ -74,12 +73,12 @@ public sealed partial class CodeUtil2 : ICodeUtil2
         // Both callback handles are owned by the device handle because the native side calls them
         // after OpenDevice returns. Each callback returns 1 when the managed handler completed and
         // 0 when it threw. The exception is logged and never reaches native code.
-        GCHandle recallback = handle.TakeOwnershipOf(GCHandle.Alloc(new ReceiveDataNotification((devHandle, type, bufferPtr, bufSize) =>
+        GCHandle receiveDataHandle = handle.TakeOwnershipOf(GCHandle.Alloc(new ReceiveDataNotification((devHandle, type, bufferPtr, bufSize) =>
                                                                                                 {
-                                                                                                    var ___bytes = Encoding.ASCII.GetString(new ReadOnlySpan<byte>(bufferPtr, (int)bufSize));
+                                                                                                    var data = Encoding.ASCII.GetString(new ReadOnlySpan<byte>(bufferPtr, (int)bufSize));
                                                                                                     try
                                                                                                     {
-                                                                                                        receiveDataCallback(type, ___bytes);
+                                                                                                        receiveDataCallback(type, data);
                                                                                                     }
                                                                                                     catch (Exception ex)
                                                                                                     {
@@ -89,7 +88,7 @@ public sealed partial class CodeUtil2 : ICodeUtil2
 
                                                                                                     return 1;
                                                                                                 })));
-        GCHandle imLlback = handle.TakeOwnershipOf(GCHandle.Alloc(new ImageUploadProgressNotification((nint devHandle,
+        GCHandle imageProgressHandle = handle.TakeOwnershipOf(GCHandle.Alloc(new ImageUploadProgressNotification((nint devHandle,
                                                                                                        byte* xmlHeaderPtr, uint xmlHeaderLength,
                                                                                                        byte* imageDataPtr, uint imageDataLength,
                                                                                                        int progress) =>
@@ -116,7 +115,7 @@ public sealed partial class CodeUtil2 : ICodeUtil2
                                                                                                           return 1;
                                                                                                       }
                                                                                                      )));
-        return Code_OpenDevice((nint)handle, (ReceiveDataNotification)recallback.Target!, (ImageUploadProgressNotification)imLlback.Target!);
+        return Code_OpenDevice(handle, (ReceiveDataNotification)receiveDataHandle.Target!, (ImageUploadProgressNotification)imageProgressHandle.Target!);
     }
 
     public int SendCommand(nint handle, string cmd) => Code_SendCommand(handle, cmd, (uint)cmd.Length);
