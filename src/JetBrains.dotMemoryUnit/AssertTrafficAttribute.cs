@@ -152,7 +152,7 @@ namespace JetBrains.dotMemoryUnit
       var unionQuery = myTrafficQuery as Union;
       // A single filter is stored bare, without a Union, so both shapes have to be handled.
       var queryExpression = unionQuery != null
-        ? unionQuery.Queries.Cast<QueryExpression>().FirstOrDefault(@as => predicate(@as.ExpressionType))
+        ? unionQuery.Queries.Cast<QueryExpression>().FirstOrDefault(expression => predicate(expression.ExpressionType))
         : predicate(((QueryExpression)myTrafficQuery).ExpressionType) ? (QueryExpression)myTrafficQuery : null;
 
       if (queryExpression != null)

@@ -113,7 +113,7 @@ namespace JetBrains.dotMemoryUnit
       // Types are shared through an index, so each group looks up its name and Type by
       // TypeInfoIndex.
       TypeWithName.ChunkArray restoredTypes = TypeRestorer.Restore(memoryInfoGroupedByType.TypesInfo);
-      return new TypeMemoryInfo.ChunkArray(memoryInfoGroupedByType.MemoryInfoByTypes.Count, memoryInfoGroupedByType.MemoryInfoByTypes.Select(@as => new TypeMemoryInfo(@as.MemoryInfo, restoredTypes[@as.TypeInfoIndex].FullyQualifiedName, restoredTypes[@as.TypeInfoIndex].Type)));
+      return new TypeMemoryInfo.ChunkArray(memoryInfoGroupedByType.MemoryInfoByTypes.Count, memoryInfoGroupedByType.MemoryInfoByTypes.Select(row => new TypeMemoryInfo(row.MemoryInfo, restoredTypes[row.TypeInfoIndex].FullyQualifiedName, restoredTypes[row.TypeInfoIndex].Type)));
     }
 
     /// <inheritdoc/>

@@ -74,7 +74,7 @@ namespace JetBrains.dotMemoryUnit.ByTypeGrouping
         myFullName,
         myModuleVersionId,
         GenericArguments == null ? 0 : GenericArguments.Length,
-        ArrayRanks == null ? "null" : string.Join(",", ArrayRanks.Select(@as => @as.ToString()).ToArray()));
+        ArrayRanks == null ? "null" : string.Join(",", ArrayRanks.Select(rank => rank.ToString()).ToArray()));
     }
   }
 }

@@ -187,9 +187,9 @@ namespace JetBrains.dotMemoryUnit.ByTypeGrouping
       // Modules are grouped by MVID because the same module can be loaded more than once; the
       // first one wins.
       return AppDomain.CurrentDomain.GetAssemblies()
-        .SelectMany(@as => @as.GetModules())
-        .GroupBy(@as => @as.ModuleVersionId)
-        .ToDictionary(@as => @as.Key, @as => @as.First());
+        .SelectMany(assembly => assembly.GetModules())
+        .GroupBy(module => module.ModuleVersionId)
+        .ToDictionary(group => group.Key, group => group.First());
     }
   }
 }

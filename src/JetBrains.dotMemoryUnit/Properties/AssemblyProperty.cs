@@ -42,12 +42,12 @@ namespace JetBrains.dotMemoryUnit.Properties
     /// </summary>
     public Query Is(params Assembly[] assemblies)
     {
-      return Like(assemblies.Select(@as => @as.FullName).ToArray());
+      return Like(assemblies.Select(assembly => assembly.FullName).ToArray());
     }
 
     public Query IsNot(params Assembly[] assemblies)
     {
-      return NotLike(assemblies.Select(@as =>  @as.FullName).ToArray());
+      return NotLike(assemblies.Select(assembly =>  assembly.FullName).ToArray());
     }
 
     public Query Like(params string[] assemblyPattern)
