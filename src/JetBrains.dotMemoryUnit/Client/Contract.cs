@@ -54,11 +54,11 @@ namespace JetBrains.dotMemoryUnit.Client
         {
             // An unset variable means the process is not profiled, so null is returned rather than
             // an error.
-            string inProcessNativerServerSpecifier = Environment.GetEnvironmentVariable(proxyFactoryId, EnvironmentVariableTarget.Process);
-            if (string.IsNullOrEmpty(inProcessNativerServerSpecifier))
+            string inProcessServerSpecifier = Environment.GetEnvironmentVariable(proxyFactoryId, EnvironmentVariableTarget.Process);
+            if (string.IsNullOrEmpty(inProcessServerSpecifier))
                 return null;
             
-            string[] assemblyAndType = inProcessNativerServerSpecifier.Split(Separator);
+            string[] assemblyAndType = inProcessServerSpecifier.Split(Separator);
             if (assemblyAndType.Length != 2)
                 throw new ApplicationException(Properties.Resources.InProcessServer_InvalidFormat);
 
