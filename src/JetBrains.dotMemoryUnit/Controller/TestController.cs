@@ -36,8 +36,7 @@ namespace JetBrains.dotMemoryUnit.Controller
         {
             // Frame 0 is GetTestMethod and frame 1 is TestStart, so frame 2 is the test method
             // that called TestStart. Inlining any of these would shift the index.
-            var testExecutionMethod = new StackTrace().GetFrame(2).GetMethod();
-            return testExecutionMethod;
+            return new StackTrace().GetFrame(2).GetMethod();
         }
     }
 }
