@@ -194,7 +194,7 @@ namespace JetBrains.dotMemoryUnit.Client
       /*Explicit Evaluation of IsEnabled (with or without throwing an exception) is not required, because of
         GetSnapshotInternal method invocation will be throw an exception */
       if (!IsEnabledSilent)
-        return -1;
+        return Snapshot.InvalidId;
       return Instance.GetSnapshotInternal();
     }
 
