@@ -52,15 +52,14 @@ internal class CodeUtil2DeviceManager(
     {
         // IPAddress.Parse throws FormatException when the relay path is not a literal IP address.
         var ipAddress = IPAddress.Parse(ipString);
-        var ipAddressExtensions = ipAddress.BuildUri();
-        var uri = ipAddressExtensions.Uri;
+        var uriBuilder = ipAddress.BuildUri();
+        var uri = uriBuilder.Uri;
         var apiClient = _apiClientFactory.CreateClient(uri);
-        var device = new RelayDevice(new CodeUtil2DeviceHandle(handle, CodeUtil2),
+        return new RelayDevice(new CodeUtil2DeviceHandle(handle, CodeUtil2),
             ipAddress,
             _scheduler,
             logger,
             apiClient);
-        return device;
     }
 
     protected virtual Task<IDevice> ParseDeviceResponse(Device response,
@@ -99,19 +98,18 @@ internal class CodeUtil2DeviceManager(
         {
             // The disposable returned by Init2 is handed back to Rx, so disposing the last
             // subscription ends the native callback registration.
-            var dc = CodeUtil2.Init2((status, data) =>
+            return CodeUtil2.Init2((status, data) =>
             {
                 // console will be in pieces if we don't check this here
                 if (stoppingToken.IsCancellationRequested) return;
                 observer.OnNext(new Cu2EventArgs(status, data));
             });
-            return dc;
         });
 
         // The BehaviorSubject replays the latest message to late subscribers; its null seed is
         // dropped by WhereNotNull, and RefCount shares one Init2 registration across the error and
         // device pipelines.
-        var device = init2Callback
+        var messages = init2Callback
             // any time we receive a manual refresh request, check for devices
             .Merge(_refresh.Select(a => new Cu2EventArgs(0, CodeUtil2.GetDeviceList())))
             .Multicast(new BehaviorSubject<Cu2EventArgs?>(null))
@@ -119,17 +117,17 @@ internal class CodeUtil2DeviceManager(
             .WhereNotNull();
 
         // subscribe to the error cases
-        var errors = device.Where(e => e.Status < 0);
+        var errors = messages.Where(e => e.Status < 0);
         errors.Subscribe(e => logger.LogError("Error in CodeUtil2({Status}): {Message}", e.Status, e.Message),
             stoppingToken);
 
-        var discoveredDevices = device
+        var discoveredDevices = messages
             .Log(logger, LogLevel.Trace, "parsing cu2 message")
             .SelectMany(async (Cu2EventArgs e, CancellationToken cancellationToken) =>
             {
                 // Raw ampersands in device paths would make the XML invalid, so they are escaped
                 // before parsing; an already-escaped entity would be double-escaped.
-                var ret = await e.Message
+                return await e.Message
                     .Replace("&", "&amp;")
                     .ParseAsXml<CodeDevices>(logger)
                     .Devices
@@ -137,7 +135,6 @@ internal class CodeUtil2DeviceManager(
                     .SelectAwaitWithCancellation(async (discoveredDevice, a) =>
                         await ParseDeviceResponse(discoveredDevice, a))
                     .ToListAsync(stoppingToken);
-                return ret;
             });
 
         // EditDiff keys on DeviceId, so a device seen again is kept rather than replaced, and
