@@ -153,7 +153,7 @@ internal class CodeUtil2DeviceManager(
 
         // Keeps the service alive until shutdown; the cancellation then surfaces as
         // TaskCanceledException.
-        await Task.Delay(-1, stoppingToken);
+        await Task.Delay(Timeout.Infinite, stoppingToken);
     }
 
     /// <summary>
