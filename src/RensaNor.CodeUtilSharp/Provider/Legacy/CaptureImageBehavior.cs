@@ -71,7 +71,7 @@ static class CaptureImageBehavior
             .ToTask(cancellationToken);
 
         // submit ready!
-        await device.SendCommandAsync($"CDTPXEV1", cancellationToken);
+        await device.SendCommandAsync("CDTPXEV1", cancellationToken);
 
         // wait for image data received event from above
         var data = await imageResultsTask;

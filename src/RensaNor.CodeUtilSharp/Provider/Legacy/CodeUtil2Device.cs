@@ -146,7 +146,7 @@ internal abstract class CodeUtil2Device(CodeUtil2DeviceHandle handle, ILogger lo
 
     private void OnReceiveData(DataType type, string buffer)
     {
-        this._logger.LogInformation($"Received data of type {{Type}}: {{Data}}", type, buffer);
+        this._logger.LogInformation("Received data of type {Type}: {Data}", type, buffer);
         // This runs on the thread that invokes the native callback, and every subscriber is
         // notified synchronously on that thread.
         this.ReceivedDataSubject.OnNext(new ReceivedData(type, buffer));
@@ -168,7 +168,7 @@ internal abstract class CodeUtil2Device(CodeUtil2DeviceHandle handle, ILogger lo
     public IObservable<ReceivedImageData> ReceivedImageDataStream => this.ReceivedImageDataSubject;
     private void OnImageProgress(string header, byte[] imageData, int progress)
     {
-        this._logger.LogInformation($"Received image data of length {{ImageDataLength}} with progress {{Progress}} and header {{Header}}", imageData.Length, progress, header);
+        this._logger.LogInformation("Received image data of length {ImageDataLength} with progress {Progress} and header {Header}", imageData.Length, progress, header);
         this.ReceivedImageDataSubject.OnNext(new ReceivedImageData(header, imageData, progress));
     }
 
