@@ -20,7 +20,7 @@ using System.Reactive;
 /// Interface to the CodeUtil2 DLL
 /// </summary>
 /// <param name="handle">CodeUtil2 handle for the open device</param>
-internal abstract class CodeUtil2Device(CodeUtil2DeviceHandle handle, ILogger logger, string Path) : IDevice, IDisposable
+internal abstract class CodeUtil2Device(CodeUtil2DeviceHandle handle, ILogger logger, string path) : IDevice, IDisposable
 {
     /// <summary>
     /// This starts as false. New subscribers to IsOpen receive the current state at once.
