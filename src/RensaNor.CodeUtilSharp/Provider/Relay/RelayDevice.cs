@@ -156,8 +156,7 @@ internal class RelayDevice : CodeUtil2Device, ICanResetReader, ICanUpdateFirmwar
             {
                 // An OnError notification has no value, so a failed request counts as unavailable.
                 // So does a non-success status code.
-                var success = res.Match().Value is {IsSuccessStatusCode: true};
-                return success;
+                return res.Match().Value is {IsSuccessStatusCode: true};
             })
             .Publish(false)
             .RefCount();
