@@ -5,15 +5,13 @@ using static LanguageExt.Prelude;
 namespace RensaNor.CodeUtilSharp.Devices;
 
 /// <summary>
+/// Concrete implementations manage the required communications for devices that use a particular CommunicationMode
+/// Concrete implementations will add or remove devices managed by the DeviceExplorer as they are discovered or removed.
 /// Devices are keyed by a string, so each device is meant to have one entry per key; adding under
 /// an existing key replaces that entry.
 /// </summary>
 [SuppressMessage("ReSharper", "InconsistentNaming")]
 [SuppressMessage("ReSharper", "CommentTypo")]
-/// <summary>
-/// Concrete implementations manage the required communications for devices that use a particular CommunicationMode
-/// Concrete implementations will add or remove devices managed by the DeviceExplorer as they are discovered or removed.
-/// </summary>
 public interface IDeviceManager : IDisposable {
 
   /// <summary>
