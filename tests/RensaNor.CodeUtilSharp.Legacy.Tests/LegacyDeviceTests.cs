@@ -53,10 +53,10 @@ public class LegacyDeviceTests
         using (serial.ReceivedImageDataStream.Take(1).Subscribe(_ => { capturing.Set(); release.Wait(); }))
         {
             var handle = nint.Parse(serial.DeviceId);
-            readers.Codeutil2.SendCommand(handle, "CDTPXEV1");
+            readers.CodeUtil2.SendCommand(handle, "CDTPXEV1");
             // Waited for off this thread, which may be the reader's own after the reply above.
             Assert.True(await Task.Run(() => capturing.Wait(TimeSpan.FromSeconds(5))));
-            readers.Codeutil2.SendCommand(handle, "SCAN");
+            readers.CodeUtil2.SendCommand(handle, "SCAN");
             var reply = serial.SendCommandForResponseAsync("CDOPSN", data => data.SequenceEqual("CDOPSN"u8.ToArray()));
             release.Set();
             Assert.Equal("CDOPSN"u8.ToArray(), await reply);
@@ -146,7 +146,7 @@ public class LegacyDeviceTests
 
         Assert.NotEmpty(progress);
         Assert.All(progress, p => Assert.InRange(p, 1, 100));
-        Assert.Contains("SIZE=\"99\"", readers.Codeutil2.GetFileList(nint.Parse(vendor.DeviceId), ""));
+        Assert.Contains("SIZE=\"99\"", readers.CodeUtil2.GetFileList(nint.Parse(vendor.DeviceId), ""));
     }
 
     [Fact]

@@ -38,7 +38,7 @@ internal sealed class Readers(IHost host) : IAsyncDisposable
 
     public IDeviceManager Manager => host.Services.GetRequiredService<IDeviceManager>();
 
-    public ICodeUtil2 Codeutil2 => host.Services.GetRequiredService<ICodeUtil2>();
+    public ICodeUtil2 CodeUtil2 => host.Services.GetRequiredService<ICodeUtil2>();
 
     public Task<IReadOnlyCollection<IDevice>> WaitAsync(Func<IReadOnlyCollection<IDevice>, bool> until) =>
         Manager.Devices.Connect().StartWithEmpty().ToCollection()
